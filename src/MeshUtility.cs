@@ -34,6 +34,12 @@ public static class MeshUtility
         return tet.Item1 < 0 || tet.Item2 < 0 || tet.Item3 < 0 || tet.Item4 < 0;
     }
 
+    /// return the triangle's vertex ids V1, V2, V3, and V1 again when closed
+    private static int[] vertex_ids(IndexTriangle triangle, bool closed)
+    {
+        return closed ? new[] { triangle.V1, triangle.V2, triangle.V3, triangle.V1 } : new[] { triangle.V1, triangle.V2, triangle.V3 };
+    }
+
     public static class Vert
     {
         /// <summary>
@@ -84,7 +90,7 @@ public static class MeshUtility
         /// </summary>
         public static List<(int, int)> ToEdges(IndexTriangle triangle, bool sorted)
         {
-            return ToEdges(new[] { triangle.V1, triangle.V2, triangle.V3, triangle.V1 }, sorted);
+            return ToEdges(vertex_ids(triangle, true), sorted);
         }
     }
 
@@ -141,7 +147,7 @@ public static class MeshUtility
                 {
                     var mt_b = mts[mtid_list[j]];
 
-                    var n_common = new[] { mt_a.V1, mt_a.V2, mt_a.V3 }.Intersect(new[] { mt_b.V1, mt_b.V2, mt_b.V3 }).Count();
+                    var n_common = vertex_ids(mt_a, false).Intersect(vertex_ids(mt_b, false)).Count();
 
                     if (n_common >= n_shared &&
                         !Edge.ToEdges(mt_a, true).Intersect(Edge.ToEdges(mt_b, true)).Any(cut_edges.Contains))
@@ -162,9 +168,7 @@ public static class MeshUtility
                 return null;
             }
 
-            var vids = closed ? new[] { triangle.V1, triangle.V2, triangle.V3, triangle.V1 } : new[] { triangle.V1, triangle.V2, triangle.V3 };
-
-            return vids.Select(vid => pts[vid]).ToArray();
+            return vertex_ids(triangle, closed).Select(vid => pts[vid]).ToArray();
         }
     }
 }
