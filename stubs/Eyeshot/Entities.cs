@@ -68,11 +68,7 @@ namespace devDept.Eyeshot.Entities
 
                 if (t <= length && length > 0)
                 {
-                    var s = Math.Max(t, 0) / length;
-                    var a = points[i - 1];
-                    var b = points[i];
-
-                    return new Point3D(a.X + s * (b.X - a.X), a.Y + s * (b.Y - a.Y), a.Z + s * (b.Z - a.Z));
+                    return new Segment3D(points[i - 1], points[i]).Interpolate(Math.Max(t, 0) / length);
                 }
 
                 t -= length;

@@ -37,7 +37,7 @@ namespace devDept.Geometry
 
             var s = Math.Clamp(new Vector3D(segment.P0, this).Dot(direction) / length_squared, 0, 1);
 
-            return new Point3D(segment.P0.X + s * direction.X, segment.P0.Y + s * direction.Y, segment.P0.Z + s * direction.Z);
+            return segment.Interpolate(s);
         }
     }
 
@@ -96,6 +96,14 @@ namespace devDept.Geometry
         internal Point3D P0 { get; }
 
         internal Point3D P1 { get; }
+
+        /// <summary>
+        /// The point at the fraction s of the way from P0 to P1.
+        /// </summary>
+        internal Point3D Interpolate(double s)
+        {
+            return new Point3D(P0.X + s * (P1.X - P0.X), P0.Y + s * (P1.Y - P0.Y), P0.Z + s * (P1.Z - P0.Z));
+        }
     }
 
     /// <summary>
