@@ -199,6 +199,10 @@ namespace EntityOperators
                     v2v[v] = new_vert++; // update the vertex id
                     opts.Add(p);       // add the point to the new list
                 }
+                else
+                {
+                    v2v[v] = -1; // a null point is unused
+                }
             }
 
             // build the new surface triangles and change the indexes accordingly.
@@ -206,7 +210,7 @@ namespace EntityOperators
 
             foreach (var mt in imts)
             {
-                if (mt != null)
+                if (mt != null && ipts.IsValidIndex(mt.V1, mt.V2, mt.V3))
                 {
                     var new_v1 = v2v[mt.V1];
                     var new_v2 = v2v[mt.V2];
@@ -284,6 +288,10 @@ namespace EntityOperators
                     v2v[v] = opts.Count; // update the vertex id
                     opts.Add(p);       // add the point to the new list
                 }
+                else
+                {
+                    v2v[v] = -1; // a null point is unused
+                }
             }
 
             // build the new tetrahedra and change the indexes accordingly.
@@ -291,7 +299,7 @@ namespace EntityOperators
 
             foreach (var tet in itets)
             {
-                if (!MeshUtility.IsInvalid(tet))
+                if (!MeshUtility.IsInvalid(tet) && ipts.IsValidIndex(tet.Item1, tet.Item2, tet.Item3, tet.Item4))
                 {
                     var new_v1 = v2v[tet.Item1];
                     var new_v2 = v2v[tet.Item2];

@@ -52,26 +52,46 @@ namespace EntityOperators.Tests
         public void FilterOutUnusedVertices_with_a_map_gives_ascending_ids_and_minus_one_for_unused_points()
         {
             var ipts = points(5);
-            var imts = new List<IndexTriangle> { new IndexTriangle(4, 1, 3) };
+            var imts = new List<IndexTriangle> { new IndexTriangle(4, 1, 3), new IndexTriangle(4, 1, 5) };
 
             Assert.True(Filter.FilterOutUnusedVertices(imts, ipts, out var omts, out var opts, out int[] v2v));
 
             Assert.Equal(new[] { -1, 0, -1, 1, 2 }, v2v);
             Assert.Equal(new[] { (2, 0, 1) }, omts.Select(mt => (mt.V1, mt.V2, mt.V3)));
             Assert.Equal(new[] { ipts[1], ipts[3], ipts[4] }, opts);
+
+            // A null point maps to -1 and drops the triangles that use it.
+            ipts = points(4);
+            ipts[0] = null;
+            imts = new List<IndexTriangle> { new IndexTriangle(1, 2, 3), new IndexTriangle(0, 1, 2) };
+
+            Assert.True(Filter.FilterOutUnusedVertices(imts, ipts, out omts, out opts, out v2v));
+
+            Assert.Equal(new[] { -1, 0, 1, 2 }, v2v);
+            Assert.Equal(new[] { (0, 1, 2) }, omts.Select(mt => (mt.V1, mt.V2, mt.V3)));
         }
 
         [Fact]
         public void FilterOutUnusedVertices_of_tetrahedra_drops_unused_points_and_tetrahedra_with_minus_one()
         {
             var ipts = points(6);
-            var itets = new List<(int, int, int, int)> { (5, 1, 3, 4), (0, -1, 2, 3) };
+            var itets = new List<(int, int, int, int)> { (5, 1, 3, 4), (0, -1, 2, 3), (5, 1, 3, 6) };
 
             Assert.True(Filter.FilterOutUnusedVertices(itets, ipts, out var otets, out var opts, out List<int> v2v));
 
             Assert.Equal(new[] { -1, 0, -1, 1, 2, 3 }, v2v);
             Assert.Equal(new[] { (3, 0, 1, 2) }, otets);
             Assert.Equal(new[] { ipts[1], ipts[3], ipts[4], ipts[5] }, opts);
+
+            // A null point maps to -1 and drops the tetrahedra that use it.
+            ipts = points(5);
+            ipts[0] = null;
+            itets = new List<(int, int, int, int)> { (1, 2, 3, 4), (0, 1, 2, 3) };
+
+            Assert.True(Filter.FilterOutUnusedVertices(itets, ipts, out otets, out opts, out v2v));
+
+            Assert.Equal(new[] { -1, 0, 1, 2, 3 }, v2v);
+            Assert.Equal(new[] { (0, 1, 2, 3) }, otets);
         }
 
         [Fact]
