@@ -88,15 +88,15 @@ namespace EntityOperators
                     return false;
                 }
 
-                // Despite the names, "parent" is the smaller root and is attached under "child",
-                // the larger one, whose size then absorbs it. Example: roots of size 1 and 3 give
-                // one root of size 4. On a tie, b's root goes under a's.
+                // The root of the smaller tree is attached under the larger tree's root, whose size
+                // then absorbs it. Example: roots of size 1 and 3 give one root of size 4. On a tie,
+                // b's root goes under a's.
                 bool less_than = rank[a_parent] < rank[b_parent];
 
-                var (parent, child) = less_than ? (a_parent, b_parent) : (b_parent, a_parent);
+                var (old_root, new_root) = less_than ? (a_parent, b_parent) : (b_parent, a_parent);
 
-                node_to_parent[parent] = child; // parent of child points at this parent
-                rank[child] += rank[parent];    // child's rank needs boosted
+                node_to_parent[old_root] = new_root; // the old root now points at the new root
+                rank[new_root] += rank[old_root];    // the new root's size takes in the old tree
 
                 return true;
             }
@@ -224,7 +224,7 @@ namespace EntityOperators
                 var key = edge_key(v0, v1);
 
                 // multi-edges would otherwise get obliterated
-                remainder[key] = remainder.TryGetValue(key, out var dist) ? dist + 1 : 1;
+                remainder[key] = remainder.TryGetValue(key, out var count) ? count + 1 : 1;
             }
 
             var cycles = new List<IList<T>>();
