@@ -20,7 +20,7 @@ namespace EntityOperators
 
             // Every edge endpoint must be among nodes. find_root reads node_to_parent with the
             // indexer, so an unknown endpoint throws KeyNotFoundException.
-            if (!FindComponents<T>(nodes, edges, out var node_to_parent, out var clusters))
+            if (!FindComponents(nodes, edges, out var node_to_parent, out var clusters))
             {
                 return false;
             }
@@ -38,7 +38,7 @@ namespace EntityOperators
             // Duplicates are removed first because ToDictionary throws on a repeated key.
             var node_array = nodes?.Distinct()?.ToArray();
 
-            node_to_parent = find_connected_components<T>(node_array, edges, out var n_components);
+            node_to_parent = find_connected_components(node_array, edges, out var n_components);
 
             // Null or empty nodes, or null edges, give false with clusters left null.
             if (node_to_parent != null && n_components >= 1)
@@ -48,7 +48,7 @@ namespace EntityOperators
                 foreach (var node in node_array)
                 {
                     // Grouping by root puts all nodes of one component under the same key.
-                    clusters.Add(find_root<T>(node, node_to_parent), node);
+                    clusters.Add(find_root(node, node_to_parent), node);
                 }
 
                 return true;
@@ -79,8 +79,8 @@ namespace EntityOperators
 
             bool union(T a, T b)
             {
-                var a_parent = find_root<T>(a, node_to_parent);
-                var b_parent = find_root<T>(b, node_to_parent);
+                var a_parent = find_root(a, node_to_parent);
+                var b_parent = find_root(b, node_to_parent);
 
                 if (a_parent.Equals(b_parent))
                 {
@@ -162,7 +162,7 @@ namespace EntityOperators
 
             var node_array = nodes?.Distinct()?.ToArray();
 
-            var groups = find_connected_components<T>(node_array, edges, out var n_components);
+            var groups = find_connected_components(node_array, edges, out var n_components);
 
             // start must be one of nodes; otherwise the result is false and connected is null.
             if (groups == null || !groups.ContainsKey(start))
@@ -170,14 +170,14 @@ namespace EntityOperators
                 return false;
             }
 
-            var start_root = find_root<T>(start, groups);
+            var start_root = find_root(start, groups);
 
             connected = new List<T>();
 
             // start itself is included in connected.
             foreach (var node in node_array)
             {
-                if (find_root<T>(node, groups).Equals(start_root))
+                if (find_root(node, groups).Equals(start_root))
                 {
                     connected.Add(node);
                 }
@@ -240,7 +240,7 @@ namespace EntityOperators
                 // a cycle.
                 var root  = kvp.Key.Item1;
                 var edge  = kvp.Key;
-                var stack = new Stack<T>(Enumerable.Repeat<T>(root, 1));
+                var stack = new Stack<T>(Enumerable.Repeat(root, 1));
 
                 // ok to visit vertices multiple times in a cycle
                 // creating a cycle of independent parts
