@@ -34,13 +34,13 @@ namespace EntityOperators
                 return false;
             }
 
-            var A = new Segment3D(b0, b1);
+            var segment_b = new Segment3D(b0, b1);
 
-            var a0_a1_proj0 = new Vector3D(a0.ProjectTo(A), a0);
-            var a0_a1_proj1 = new Vector3D(a1.ProjectTo(A), a1);
+            var a0_a1_proj0 = new Vector3D(a0.ProjectTo(segment_b), a0);
+            var a0_a1_proj1 = new Vector3D(a1.ProjectTo(segment_b), a1);
 
-            // Both endpoints of a0a1 must sit on A within a combined distance of 2.2e-13, far
-            // tighter than the 1e-06 used for the degenerate test.
+            // Both endpoints of a0a1 must sit on segment_b within a combined distance of 2.2e-13,
+            // far tighter than the 1e-06 used for the degenerate test.
             return (a0_a1_proj0.Length + a0_a1_proj1.Length) < 2.220446049250313e-13;
         }
 
