@@ -127,9 +127,7 @@ namespace EntityOperators
                 }
             }
 
-            var real_faces = new List<List<int>>();
-
-            FindDisjoint(mesh.Triangles, out real_faces, candidate_faces, geodesic_edges, 2);
+            FindDisjoint(mesh.Triangles, out var real_faces, candidate_faces, geodesic_edges, 2);
 
             if (real_faces is null || real_faces.Count == 0)
             {
@@ -198,8 +196,6 @@ namespace EntityOperators
         /// <returns></returns>
         public static bool CheckDirection(Mesh mesh, int index, int v0, int v1)
         {
-            var result = false;
-
             // A value of -1 in any argument gives false.
             if (mesh != null && index != -1 && v0 != -1 && v1 != -1)
             {
@@ -212,7 +208,7 @@ namespace EntityOperators
                        (v0 == mt.V3 && v1 == mt.V1);
             }
 
-            return result;
+            return false;
         }
     }
 }
